@@ -1,0 +1,65 @@
+using System.IO;
+using System.Threading.Tasks;
+
+namespace copy
+{
+  class Program
+  {
+    static void Main( string[] args )
+    {
+      string S = args[0];
+      string D = args[1];
+      CopyDirectory( S, D );
+    }
+
+    private static void CopyDirectory( string sourcePath, string destPath )
+    {
+      if (!Directory.Exists(destPath))
+      {
+        Directory.CreateDirectory(destPath);
+      }
+
+      Parallel.ForEach( Directory.GetFiles( sourcePath ), file =>
+      {
+        string destFilePath = Path.Combine( destPath, Path.GetFileName( file ) );
+        FileInfo sourceFile = new FileInfo( file );
+        FileInfo destFile = new FileInfo( destFilePath );
+
+        if ( File.Exists( destFilePath ) )
+        {
+          // Any timestamp difference triggers a copy, including a destination newer than the
+          // source.
+          bool newer = ( destFile.LastWriteTime != sourceFile.LastWriteTime );
+          bool larger = ( destFile.Length.ToString() != sourceFile.Length.ToString() );
+
+          if ( newer|| larger )
+          {
+            // File.Copy without overwrite throws if the target exists, so the old file is removed
+            // first.
+            File.Delete( destFilePath );
+
+            File.Copy(file, destFilePath);
+            // The FileInfo was created before the copy, so this sets the attributes of the new
+            // file by path; a read-only source would otherwise stay read-only here and make the
+            // next File.Delete fail.
+            destFile.Attributes = FileAttributes.Normal;
+          }
+        }
+        else
+        {
+          File.Copy( file, destFilePath );
+          destFile.Attributes = FileAttributes.Normal;
+        }
+      } );
+
+      // Subfolders are handled one at a time after this folder's files finish.
+      string[] directories = Directory.GetDirectories( sourcePath );
+      foreach ( string folder in directories )
+      {
+        string name = Path.GetFileName( folder );
+        string dest = Path.Combine( destPath, name );
+        CopyDirectory( folder, dest );
+      }
+    }
+  }
+}
