@@ -34,14 +34,11 @@ namespace copy
 
           if ( newer|| larger )
           {
-            // File.Copy without overwrite throws if the target exists, so the old file is removed
-            // first.
-            File.Delete( destFilePath );
-
-            File.Copy(file, destFilePath);
+            // The copy overwrites the old file, so it is not deleted before the source is opened.
+            File.Copy( file, destFilePath, true );
             // The FileInfo was created before the copy, so this sets the attributes of the new
             // file by path; a read-only source would otherwise stay read-only here and make the
-            // next File.Delete fail.
+            // next copy fail.
             destFile.Attributes = FileAttributes.Normal;
           }
         }
