@@ -29,10 +29,10 @@ namespace copy
         {
           // Any timestamp difference triggers a copy, including a destination newer than the
           // source.
-          bool newer = ( destFile.LastWriteTime != sourceFile.LastWriteTime );
-          bool larger = ( destFile.Length.ToString() != sourceFile.Length.ToString() );
+          bool timeDiffers = ( destFile.LastWriteTime != sourceFile.LastWriteTime );
+          bool sizeDiffers = ( destFile.Length.ToString() != sourceFile.Length.ToString() );
 
-          if ( newer|| larger )
+          if ( timeDiffers || sizeDiffers )
           {
             // The copy overwrites the old file, so it is not deleted before the source is opened.
             File.Copy( file, destFilePath, true );
