@@ -7,9 +7,9 @@ namespace copy
   {
     static void Main( string[] args )
     {
-      string S = args[0];
-      string D = args[1];
-      CopyDirectory( S, D );
+      string sourcePath = args[0];
+      string destPath = args[1];
+      CopyDirectory( sourcePath, destPath );
     }
 
     private static void CopyDirectory( string sourcePath, string destPath )
